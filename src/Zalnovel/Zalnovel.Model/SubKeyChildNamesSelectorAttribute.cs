@@ -1,0 +1,10 @@
+namespace Zalnovel.Model
+{
+    public class SubKeyChildNamesSelectorAttribute : MetaTextSelectAttribute
+    {
+        public SubKeyChildNamesSelectorAttribute(string name) : 
+            base(new SubKeyChildNamesSelector(name))
+        {
+        }        
+    }
+}
