@@ -72,6 +72,9 @@ namespace Zalnovel.Platform
             catch (EntryPointNotFoundException)
             {
             }
+            catch (DllNotFoundException)
+            {
+            }
         }
     }
     

@@ -77,6 +77,7 @@ namespace Zalnovel.Transformators.RequirementToWiki
 
         static int Main(string[] args)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             ConsoleExtensions.SetConsoleFont("Lucida Console");
 
             Console.WriteLine(@"[ZALNOVEL] Генератор страницы требований");

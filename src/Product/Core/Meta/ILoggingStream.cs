@@ -1,0 +1,7 @@
+namespace Zalnovel.Meta
+{
+    public interface ILoggingStream
+    {
+        void RegisterMessage(Severity s, string message);
+    }
+}

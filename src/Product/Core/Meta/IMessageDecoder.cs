@@ -1,0 +1,7 @@
+namespace Zalnovel.Meta
+{
+    public interface IMessageDecoder
+    {
+        string FormatMessage(string category, string message);
+    }
+}

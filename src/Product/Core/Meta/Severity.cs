@@ -1,0 +1,12 @@
+namespace Zalnovel.Meta
+{
+    public enum Severity
+    {
+        Regular,
+        Warning,
+        Error,
+        Fatal,
+        Debug,
+        Suggestion
+    }
+}

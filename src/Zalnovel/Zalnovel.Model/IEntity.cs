@@ -1,0 +1,7 @@
+namespace Zalnovel.Model
+{
+    public interface IEntity
+    {
+        string Name { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Zalnovel.Model
+{
+    public interface IMetaTextSelector
+    {
+        object Select(Type t, MetaTextLine root, IMetaTextLoggingStream reporter);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Zalnovel.Model
+{
+    public interface INode<TValue, TInterface> : IEntity
+    {
+    }
+}

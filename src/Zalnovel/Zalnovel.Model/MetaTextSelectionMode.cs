@@ -1,0 +1,10 @@
+namespace Zalnovel.Model
+{
+    public enum MetaTextSelectionMode
+    {
+        Key,
+        Value,
+        AllText,
+        Ident
+    }
+}
