@@ -188,6 +188,8 @@ namespace Zalnovel.Parsing
                     }
                     if (n > irel && hl2 <= t)
                         n = n - 1;
+                    else if (hl2 > t)
+                        current.AddChild(new MetaTextLine(n, s));
                 }
             }
 
@@ -287,7 +289,7 @@ namespace Zalnovel.Parsing
                         if (dataContinues)
                         {
                             reporter.
-                                RegisterMessage(Severity.Error, 0, pos - 1, 1,
+                                RegisterMessage(Severity.Error, line - 1, 0, 1,
                                     "E0000007 Нарушение формата UniText (разрыв в теле скрипта. Инструкции далее исполняться не будут).");
                             dataContinues = false;
                         }

@@ -53,7 +53,7 @@ namespace Zalnovel.Parsing
                         TokenBundle checker = options.MatchBundle(source, current, activeBundle.Priority);
                         if (checker != null)
                         {
-                            var r = SelectBalancedToken(source, current, border, options, checker);
+                            var r = SelectBalancedToken(source, current + 1, border, options, checker);
                             current = r.Item2;
                         }
                         else if (CheckTokenInPosition(source, ref current, activeBundle.OpeningToken))
@@ -75,7 +75,7 @@ namespace Zalnovel.Parsing
                         TokenBundle checker = options.MatchBundle(source, current, activeBundle.Priority);
                         if (checker!=null)
                         {
-                            var r = SelectBalancedToken(source, current, border, options, checker);
+                            var r = SelectBalancedToken(source, current + 1, border, options, checker);
                             current = r.Item2;
                         }
                         else if (CheckTokenInPosition(source, ref current, activeBundle.MaskToken))
