@@ -10,10 +10,7 @@ namespace Zalnovel.Platform
             {
                 Directory.Delete(temp, true);
             }
-            else
-            {
-                Directory.CreateDirectory(temp);
-            }
+            Directory.CreateDirectory(temp);
         }
     }
 }

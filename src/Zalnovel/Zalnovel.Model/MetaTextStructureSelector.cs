@@ -29,7 +29,7 @@ namespace Zalnovel.Model
                         if (propertyInfo.PropertyType == typeof(MetaTextLine))
                             propertyInfo.SetValue(result, node);
                         else
-                            propertyInfo.SetValue(result, node.KeyValue);
+                            propertyInfo.SetValue(result, MetaTextTypeConverter.Convert(propertyInfo.PropertyType, node.KeyValue));
                     }
                 }
             }
