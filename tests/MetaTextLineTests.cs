@@ -25,6 +25,18 @@ namespace Zalnovel.Tests
             Assert.Same(node, root.QueryNode("C"));
             Assert.Null(root.QueryNode("A"));
             Assert.Equal("C : 9", node.Value);
+
+            var b = root.QueryNode("B");
+            b.Value = "C : 1";
+            Assert.Same(b, root.QueryNode("C"));
+
+            var moved = Parse("X : 1\n").QueryNode("X");
+            var inserted = Parse("Z\n").QueryNode("Z");
+            root.SetChildren(new[] { moved });
+            root.Insert(0, inserted);
+            moved.Key = "Y";
+            Assert.Same(moved, root.QueryNode("Y"));
+            Assert.Same(root, inserted.Parent);
         }
 
         [Fact]

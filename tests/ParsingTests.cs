@@ -98,6 +98,7 @@ namespace Zalnovel.Tests
                     "doc.utx: region 4 part"
                 }, recorder.Lines);
             }
+            Assert.Equal("2", MetaTextParser.Parse(Diagnosed, null).GetSubkeyValue("D"));
         }
 
         [Fact]

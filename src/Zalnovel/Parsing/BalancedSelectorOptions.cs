@@ -31,7 +31,7 @@ namespace Zalnovel.Parsing
         {
             foreach (var bundle in Bundles)
             {
-                if (source.Substring(start, bundle.OpeningToken.Length) == bundle.OpeningToken) return bundle;
+                if (source.Length - start >= bundle.OpeningToken.Length && source.Substring(start, bundle.OpeningToken.Length) == bundle.OpeningToken) return bundle;
             }
             return null;
         }
@@ -40,7 +40,7 @@ namespace Zalnovel.Parsing
         {            
             foreach (var bundle in Bundles)
             {
-                if (bundle.Priority > priority && source.Substring(start, bundle.OpeningToken.Length) == bundle.OpeningToken) return bundle;
+                if (bundle.Priority > priority && source.Length - start >= bundle.OpeningToken.Length && source.Substring(start, bundle.OpeningToken.Length) == bundle.OpeningToken) return bundle;
             }
             return null;
         }

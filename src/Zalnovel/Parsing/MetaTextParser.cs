@@ -200,6 +200,7 @@ namespace Zalnovel.Parsing
 
         public static MetaTextLine Parse(String source, IMetaTextLoggingStream reporter)
         {
+            if (reporter == null) reporter = Terminator.Instance;
             MetaTextLine root = new MetaTextLine(0, "") { Parent = null };
             root.Parent = root;
 

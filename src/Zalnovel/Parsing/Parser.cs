@@ -24,7 +24,7 @@ namespace Zalnovel.Parsing
         {
             var bundle = options.MatchBundle(source, start);
             if (bundle!=null)
-                return SelectBalancedToken(source, start + 1, border, options, bundle);
+                return SelectBalancedToken(source, start + bundle.OpeningToken.Length, border, options, bundle);
             else
                 return new Tuple<string, int>("", start);
         }
@@ -53,7 +53,7 @@ namespace Zalnovel.Parsing
                         TokenBundle checker = options.MatchBundle(source, current, activeBundle.Priority);
                         if (checker != null)
                         {
-                            var r = SelectBalancedToken(source, current + 1, border, options, checker);
+                            var r = SelectBalancedToken(source, current + checker.OpeningToken.Length, border, options, checker);
                             current = r.Item2;
                         }
                         else if (CheckTokenInPosition(source, ref current, activeBundle.OpeningToken))
@@ -64,7 +64,7 @@ namespace Zalnovel.Parsing
                         {
                             counter--;
                             if (counter == 0)
-                                return new Tuple<string, int>(source.Substring(start, current - start-1), current);
+                                return new Tuple<string, int>(source.Substring(start, current - start - activeBundle.ClosingToken.Length), current);
                         }
                         else
                             current++;
@@ -75,11 +75,12 @@ namespace Zalnovel.Parsing
                         TokenBundle checker = options.MatchBundle(source, current, activeBundle.Priority);
                         if (checker!=null)
                         {
-                            var r = SelectBalancedToken(source, current + 1, border, options, checker);
+                            var r = SelectBalancedToken(source, current + checker.OpeningToken.Length, border, options, checker);
                             current = r.Item2;
                         }
                         else if (CheckTokenInPosition(source, ref current, activeBundle.MaskToken))
                         {
+                            if (current < border) current++;
                         }
                         else if (CheckTokenInPosition(source, ref current, activeBundle.OpeningToken))
                         {
@@ -89,7 +90,7 @@ namespace Zalnovel.Parsing
                         {
                             counter--;
                             if (counter == 0)
-                                return new Tuple<string, int>(source.Substring(start, current - start-1), current);
+                                return new Tuple<string, int>(source.Substring(start, current - start - activeBundle.ClosingToken.Length), current);
                         }
                         else
                             current++;
@@ -102,7 +103,7 @@ namespace Zalnovel.Parsing
                     {
                         if (CheckTokenInPosition(source, ref current, activeBundle.ClosingToken))
                         {
-                            break;
+                            return new Tuple<string, int>(source.Substring(start, current - start - activeBundle.ClosingToken.Length), current);
                         }
                         current++;
                     }
@@ -111,19 +112,20 @@ namespace Zalnovel.Parsing
                     {
                         if (CheckTokenInPosition(source, ref current, activeBundle.MaskToken))
                         {
+                            if (current < border) current++;
                         }
                         else
                         {
                             if (CheckTokenInPosition(source, ref current, activeBundle.ClosingToken))
                             {
-                                break;
+                                return new Tuple<string, int>(source.Substring(start, current - start - activeBundle.ClosingToken.Length), current);
                             }
 
                             current++;
                         }
                     }
             }
-            return new Tuple<string, int>(source.Substring(start, current - start-1), current);
+            return new Tuple<string, int>(source.Substring(start, current - start), current);
 
 
         }

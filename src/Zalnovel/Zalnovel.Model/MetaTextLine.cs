@@ -23,7 +23,7 @@ namespace Zalnovel.Model
 		private void RenameKey(string oldKey, string newKey, MetaTextLine l)
 		{
 			NodesIndex.Remove(oldKey);
-			NodesIndex.Add(newKey, l);
+			NodesIndex[newKey] = l;
 		}
 
 		public MetaTextLine(int index, string data)
@@ -422,6 +422,7 @@ namespace Zalnovel.Model
 		public void Insert(int p, MetaTextLine l)
 		{
 			FNodes.Insert(p, l);
+			l.Parent = this;
 			if (NodesIndex != null) {
 				if (!NodesIndex.ContainsKey(l.Key))
 					NodesIndex.Add(l.Key, l);
@@ -433,6 +434,7 @@ namespace Zalnovel.Model
 			Clear();
 			foreach (var node in list) {
 				AddChild(node);
+				node.Parent = this;
 			}
 		}
 		public MetaTextLine AddNode(string p) {
