@@ -92,7 +92,7 @@ namespace Zalnovel.Transformators.RequirementToWiki
             {
                 Console.WriteLine(@"[ERROR] Ошибка разбора параметров командной строки");
                 CommandLineArgumentsParser.PrintDocumentation<CommandLineArguments>("rcl.exe");
-                return 1879048193;
+                return 0x70000001;
             }
 
             return Run(parameters);
