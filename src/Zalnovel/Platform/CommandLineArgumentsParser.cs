@@ -122,9 +122,8 @@ namespace Zalnovel.Platform
 
         private static String PrettyPrint(String propname, int width)
         {
-            String shortname = propname;
-            if (shortname.Length < width) return "  " + shortname.PadRight(width, ' ');
-            else return "  " + shortname;
+            if (propname.Length < width) return "  " + propname.PadRight(width, ' ');
+            else return "  " + propname;
         }
         private static void PrintConsoleOption(String propname, int width, CommandLineArgumentAttribute attribute)
         {

@@ -568,8 +568,7 @@ namespace Zalnovel.Model
 			var result = QueryNode(name);
 			if (result != null)
 				return result;
-			var newHtc = AddChildren<string>(name, "");
-			return newHtc;
+			return AddChildren<string>(name, "");
 		}
 
 		public void SortChildren()

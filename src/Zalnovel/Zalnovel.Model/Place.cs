@@ -57,8 +57,7 @@ namespace Zalnovel.Model
 
 		public static bool operator >(Place p1, Place p2)
 		{
-			var p = p1.Line > p2.Line || (p1.Line >= p2.Line && p1.Column > p2.Column);
-			return p;
+			return p1.Line > p2.Line || (p1.Line >= p2.Line && p1.Column > p2.Column);
 		}
 
 		public static bool operator >=(Place p1, Place p2)

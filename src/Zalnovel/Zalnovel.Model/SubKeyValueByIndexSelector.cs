@@ -14,8 +14,7 @@ namespace Zalnovel.Model
 				if (node != null)
 					return MetaTextTypeConverter.Convert(t, node.KeyValue);
 				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) {
-					var accumulator = new List<string>();
-					return accumulator;
+					return new List<string>();
 				}
 				if (IsMandatory != null)
 					reporter.RegisterMessage(MetaTextSelectionMode.Key, root.Nodes[Index], IsMandatory);
